@@ -320,6 +320,7 @@ public class UIARMainPanel : BaseUIForms {
 
     private void OnIntroducePanelAudioButtonClick()
     {
+        MusicManager.Instance.StopAllAudioClip();
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Assets.SelfCreated.Utility;
 using BlankFramework;
-using Assets.SelfCreated.Features.ARGameRooms.Models;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.SelfCreated.Features.MainCards.Models;
@@ -342,6 +341,7 @@ public class UIGamePanel : BaseUIForms
             if (model.MainCardDownloadURL.Equals(downloadItemModel.DownloadUrl))
             {
                 model.MainCardDownloadProgressValue = (downloadItemModel.DownloadProgressValue);
+                UpdateSliderValue(downloadItemModel);
                 return;
             }
         }
