@@ -212,7 +212,7 @@ public class UILoginPanel : BaseUIForms
                 continue;
             }
         }
-        json = json + "}";
+        json = json.TrimEnd(',') + "}";
         return json;//返回生成的Json
     }
 
