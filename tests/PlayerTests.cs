@@ -239,12 +239,15 @@ public class PlayerTests
     }
 
     [Fact]
-    public void ObservationMode_KeepsLostCardFound()
+    public void ObservationMode_KeepsLostCardFound_ExitPlaysIntroductionUntilClosed()
     {
-        string screen = LastScreen(Play(NewData("zh"), ToAR + "track rose found\nclick GuanChaBtn\ntrack rose lost\n"));
-        Assert.Contains("UIARMain_DoSome", screen);
-        Assert.Contains("  rose\n    model\n", screen);
-        Assert.DoesNotContain("OffCardObjectTag", screen);
+        string output = Play(NewData("zh"), ToAR + "track rose found\nclick GuanChaBtn\ntrack rose lost\ntrack rose found\nclick CloseDoSomeBtn\nclick CloseAudioBtn\n");
+        string[] screens = output.Split("==== scene");
+        Assert.Contains("UIARMain_DoSome", screens[^4]);
+        Assert.Contains("  rose\n    model\n", screens[^4]);
+        Assert.DoesNotContain("OffCardObjectTag", screens[^4]);
+        Assert.Contains("(playing introduce)", screens[^2]);
+        Assert.DoesNotContain("(playing introduce)", screens[^1]);
     }
 
     [Fact]
