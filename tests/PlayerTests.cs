@@ -75,11 +75,13 @@ public class PlayerTests
     }
 
     [Fact]
-    public void LanguageChoice_English_FollowsTextsAndOutlivesRestart()
+    public void LanguageChoice_English_FollowsTextsStartsOverAndOutlivesRestart()
     {
         string data = NewData();
-        string output = Play(data, "wait 2\nclick EnBtn\nwait 2\n" + "click LoginBtn\nwait 0.5\nclick SetUpBtn\nclick AboutBtn\n");
-        Assert.Contains("titel \"About us\"", LastScreen(output));
+        string output = Play(data, "wait 2\nclick ZhBtn\nwait 2\n" + "click LoginBtn\nwait 0.5\nclick SetUpBtn\nclick LanguageBtn\nclick EnBtn\nwait 2\nclick SetUpBtn\nclick AboutBtn\n");
+        string[] screens = output.Split("==== scene");
+        Assert.StartsWith(" Main\nCanvas\n  Normal\n    UIMainPanel", screens[^3]);
+        Assert.Contains("titel \"About us\"", screens[^1]);
         string screen = LastScreen(Play(data, "wait 2\n"));
         Assert.Contains("UILoginPanel", screen);
         Assert.DoesNotContain("UIMainSettingLanguagePanel", screen);

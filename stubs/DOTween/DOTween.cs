@@ -51,11 +51,10 @@ namespace DG.Tweening
     {
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            if (DOTweenComponent.tweens.Count == 0 && UnityEngine.Object.FindObjectOfType<DOTweenComponent>() == null)
+            if (DOTweenComponent.runner == null)
             {
-                GameObject runner = new GameObject("[DOTween]");
-                UnityEngine.Object.DontDestroyOnLoad(runner);
-                runner.AddComponent<DOTweenComponent>();
+                DOTweenComponent.runner = new GameObject("[DOTween]").AddComponent<DOTweenComponent>();
+                UnityEngine.Object.DontDestroyOnLoad(DOTweenComponent.runner);
             }
             Tweener tween = new Tweener { target = target, from = target.localScale, to = endValue, duration = duration };
             DOTweenComponent.tweens.Add(tween);
@@ -66,6 +65,7 @@ namespace DG.Tweening
     public class DOTweenComponent : MonoBehaviour
     {
         internal static readonly List<Tweener> tweens = new List<Tweener>();
+        internal static DOTweenComponent runner;
 
         void Update()
         {

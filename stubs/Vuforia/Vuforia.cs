@@ -148,7 +148,11 @@ namespace Vuforia
 
         void Track()
         {
-            foreach (string name in inView.Where(n => running))
+            if (!running)
+            {
+                return;
+            }
+            foreach (string name in inView)
             {
                 foreach (TrackableBehaviour tb in Targets().Where(t => t.TrackableName == name && t.CurrentStatus != TrackableBehaviour.Status.TRACKED))
                 {
