@@ -55,11 +55,12 @@ namespace UnityEngine
                     _ => r.frame < frameCount,
                 };
                 // Unity stops a coroutine when its object is destroyed or made inactive.
-                if (!r.owner.gameObject.activeInHierarchy || ready)
+                bool alive = r.owner.gameObject.activeInHierarchy;
+                if (!alive || ready)
                 {
                     routines.Remove(r);
                 }
-                if (ready && r.owner.gameObject.activeInHierarchy)
+                if (alive && ready)
                 {
                     Resume(r);
                 }

@@ -152,11 +152,12 @@ namespace Vuforia
             {
                 return;
             }
+            TrackableBehaviour[] targets = Targets();
             foreach (string name in inView)
             {
-                foreach (TrackableBehaviour tb in Targets().Where(t => t.TrackableName == name && t.CurrentStatus != TrackableBehaviour.Status.TRACKED))
+                foreach (TrackableBehaviour tb in targets.Where(t => t.TrackableName == name && t.CurrentStatus != TrackableBehaviour.Status.TRACKED))
                 {
-                    if (Targets().Count(t => t.CurrentStatus == TrackableBehaviour.Status.TRACKED) < maxTracked)
+                    if (targets.Count(t => t.CurrentStatus == TrackableBehaviour.Status.TRACKED) < maxTracked)
                     {
                         tb.SetStatus(TrackableBehaviour.Status.TRACKED);
                     }
