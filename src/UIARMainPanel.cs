@@ -298,8 +298,8 @@ public class UIARMainPanel : BaseUIForms {
     private void OnPhotoGraphButtonClick()
     {
         UIManager.GetInstance.CloseUIForms("UIARMainPanel");
-        // A handler is added on every click and never removed, so repeated captures stack up
-        // handlers.
+        // The handler is removed before it is added, so repeated captures keep only one.
+        BlankGalleryScreenshot.OnCaptureScreenshot -= BlankGalleryScreenshot_OnCaptureScreenshot;
         BlankGalleryScreenshot.OnCaptureScreenshot += BlankGalleryScreenshot_OnCaptureScreenshot;
         BlankGalleryScreenshot.Instance.SaveGalleryScreenshot(FinshCallBack);
     }

@@ -133,7 +133,7 @@ public class UICardManagerPanel : BaseUIForms
                 string[] datas = downloadItemModel.Data.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 
 
-                if (allCardManagerItems.Count < downloadItemModels.Count)
+                if (allCardManagerItems.Count <= i)
                 {
                     cardTemp = Instantiate(itemPrefab);
                     cardTemp.transform.SetParent(Content);

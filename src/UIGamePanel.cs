@@ -174,6 +174,11 @@ public class UIGamePanel : BaseUIForms
                 m_mainCardModels.Add((new MainCardModel()).JsonToModelString(node1));
             }
         }
+        else
+        {
+            ErrorCallBack();
+            return;
+        }
 
         DataCacheManager.Instance.SaveList(m_mainCardModels, "maincards");
 

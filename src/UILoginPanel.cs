@@ -34,7 +34,9 @@ public class UILoginPanel : BaseUIForms
         //添加SharaSDK
         ssd = base.gameObject.GetComponent<ShareSDK>();    
             //添加微信对应的事件处理方法
+            ssd.authHandler -= AuthResultHandler;
             ssd.authHandler += AuthResultHandler;
+        ssd.showUserHandler -= GetUserInfoResultHandler;
         ssd.showUserHandler += GetUserInfoResultHandler;
 
 
@@ -81,7 +83,7 @@ public class UILoginPanel : BaseUIForms
     //登录授权状态改变回调函数
     void AuthResultHandler(int reqID, ResponseState state, PlatformType type, Hashtable result)
     {
-        wechatisfa = true;
+        wechatisfa = state == ResponseState.Success;
         Debug.Log("回调成功。");
         if (state == ResponseState.Success)
         {
@@ -188,7 +190,7 @@ public class UILoginPanel : BaseUIForms
         {//遍历Hashtable
             try
             {//过滤处理空值，也可按需自定义过滤规则
-                string itemString = "\"" + de.Key + "\":";
+                string itemString = "\"" + de.Key.ToString().Replace("\\", "\\\\").Replace("\"", "\\\"") + "\":";
                 if (de.Value is Hashtable)//多维
                 {
                     Hashtable subhr = (Hashtable)de.Value;
@@ -203,7 +205,7 @@ public class UILoginPanel : BaseUIForms
                 }
                 else
                 {
-                    string itemValue = "\"" + de.Value.ToString() + "\",";
+                    string itemValue = "\"" + de.Value.ToString().Replace("\\", "\\\\").Replace("\"", "\\\"") + "\",";
                     json += itemString + itemValue;
                 }
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
 using BlankFramework;
@@ -112,6 +113,7 @@ public class PlayerTests
         Assert.Equal(1, DataCacheManager.sex);
         Assert.Equal("http://cdn.example/images/head.png", DataCacheManager.userhradUrl);
         Assert.Contains("UIMainPanel", LastScreen(output.ToString()));
+        Assert.Single(output.ToString().Split('\n'), "登录成功。。。。");
     }
 
     [Fact]
@@ -220,12 +222,23 @@ public class PlayerTests
     }
 
     [Fact]
-    public void CardList_Offline_ShowsCachedList()
+    public void CardManager_ReopenedAfterMoreDownloads_ListsEachPackage()
+    {
+        string cards = "[" + string.Join(",", "abc".Select(c => "{\"MainCardID\":\"" + c + "\",\"MainCardName\":\"" + c + "\",\"MainCardDownloadURL\":\"http://cdn.example/" + c + ".zip\",\"MainCardDownloadImageURL\":\"http://cdn.example/images/rose.png\"}")) + "]";
+        int port = Cdn(8094, "android/android1.03/cards.txt", cards, "a.zip", "zip", "b.zip", "zip", "c.zip", "zip");
+        string screen = LastScreen(Play(NewData("zh"), ToCards + "click DownLoadBtn 1\nwait 1\nclick SetCard\nclick CloseBtn\nclick DownLoadBtn 1\nclick DownLoadBtn 2\nwait 1\nclick SetCard\n", port));
+        Assert.Contains("titel \"b\"", screen);
+    }
+
+    [Fact]
+    public void CardList_OfflineOrUnreadable_ShowsCachedList()
     {
         Assert.DoesNotContain("CardsItem", LastScreen(Play(NewData("zh"), "net none\n" + ToCards)));
         string data = NewData("zh");
         Play(data, ToCards);
         Assert.Contains("titel \"玫瑰\"", LastScreen(Play(data, "net none\n" + ToCards)));
+        int port = Cdn(8093, "android/android1.03/cards.txt", "");
+        Assert.Contains("titel \"玫瑰\"", LastScreen(Play(data, ToCards, port)));
     }
 
     [Fact]
