@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class CardManagerItem : MonoBehaviour
 {
     public string url;
-    public Text titel;
+    public Text title;
     public Image bg;
     public int index;
     /// <summary>
@@ -19,7 +19,7 @@ public class CardManagerItem : MonoBehaviour
 
     void Awake()
     {
-        titel = Tools.Child(gameObject, "titel").GetComponent<Text>();
+        title = Tools.Child(gameObject, "titel").GetComponent<Text>();
         bg = Tools.Child(gameObject, "bg").GetComponent<Image>();
         selectBtn = Tools.Child(gameObject, "SelectBtn");
         selectBtn.GetComponent<Button>().onClick.AddListener(() =>
@@ -32,7 +32,7 @@ public class CardManagerItem : MonoBehaviour
     /// <summary>
     /// 进入编辑模式
     /// </summary>
-    public void setButtonBtn()
+    public void EnterEditMode()
     {
         selectBtn.SetActive(true);
     }
@@ -40,7 +40,7 @@ public class CardManagerItem : MonoBehaviour
     /// <summary>
     /// 退出编辑模式并取消标记
     /// </summary>
-    public void quxiaoBtn()
+    public void ExitEditMode()
     {
         selectBtn.SetActive(false);
         SetDeleteIndex(0);

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class CardsItem : MonoBehaviour
 {
     public Image bg;
-    public Text titel;
+    public Text title;
     public Button downLoadBtn;
     public Button startBtn;
     public Slider sl;
@@ -18,12 +18,12 @@ public class CardsItem : MonoBehaviour
     void Awake()
     {
         bg = Tools.Child(gameObject, "CardsItemBG").GetComponent<Image>();
-        titel = Tools.Child(gameObject, "titel").GetComponent<Text>();
+        title = Tools.Child(gameObject, "titel").GetComponent<Text>();
         downLoadBtn = Tools.Child(gameObject, "DownLoadBtn").GetComponent<Button>();
         startBtn = Tools.Child(gameObject, "StartBtn").GetComponent<Button>();
         sl = Tools.Child(gameObject, "Slider").GetComponent<Slider>();
         downLoadNumber = Tools.Child(gameObject, "DownLoadNumber").GetComponent<Text>();
-        downLoadBtn.onClick.AddListener(() => DataCacheManager._uIGamePanel.OnDwonLoadBtnClik(index));
+        downLoadBtn.onClick.AddListener(() => DataCacheManager._uIGamePanel.OnDownLoadBtnClick(index));
         startBtn.onClick.AddListener(() => DataCacheManager._uIGamePanel.OnMainCardItemOpenButtonClick(index));
     }
 }

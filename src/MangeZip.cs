@@ -13,7 +13,7 @@ public class MangeZip : MonoBehaviour
     /// <summary>
     /// 解压到压缩包所在文件夹，完成后隐藏解压提示并刷新卡片列表
     /// </summary>
-    public void dosome(string zipPath)
+    public void UnzipPackage(string zipPath)
     {
         StartCoroutine(Unzip(zipPath));
     }

@@ -293,7 +293,7 @@ public class UIARMainPanel : BaseUIForms {
 
     /// <summary>
     /// The panel is closed before the capture, presumably so it does not appear in the screenshot.
-    /// FinshCallBack shows it again.
+    /// FinishCallBack shows it again.
     /// </summary>
     private void OnPhotoGraphButtonClick()
     {
@@ -301,7 +301,7 @@ public class UIARMainPanel : BaseUIForms {
         // The handler is removed before it is added, so repeated captures keep only one.
         BlankGalleryScreenshot.OnCaptureScreenshot -= BlankGalleryScreenshot_OnCaptureScreenshot;
         BlankGalleryScreenshot.OnCaptureScreenshot += BlankGalleryScreenshot_OnCaptureScreenshot;
-        BlankGalleryScreenshot.Instance.SaveGalleryScreenshot(FinshCallBack);
+        BlankGalleryScreenshot.Instance.SaveGalleryScreenshot(FinishCallBack);
     }
 
     private void BlankGalleryScreenshot_OnCaptureScreenshot(Texture2D obj)
@@ -309,7 +309,7 @@ public class UIARMainPanel : BaseUIForms {
         m_resultPhotoGraphTexture2D = obj;
     }
 
-    private void FinshCallBack(string filepath)
+    private void FinishCallBack(string filepath)
     {
         UIManager.GetInstance.ShowUIForms("UIARMainPanel");
         UIManager.GetInstance.ShowUIForms("UISharePanel");
@@ -362,7 +362,7 @@ public class UIARMainPanel : BaseUIForms {
         if (m_isOffCard && !m_isRealScaleMode && trackerName.Equals(m_lastTrackerName))
         {
             jieshaoImage.SetActive(true);
-            MainTrackableEventHandler obje = (MainTrackableEventHandler)trackerData["object"];
+            MainTrackableEventHandler trackableHandler = (MainTrackableEventHandler)trackerData["object"];
             if (isFound)
             {
                
@@ -374,7 +374,7 @@ public class UIARMainPanel : BaseUIForms {
             }
             else
             {
-                OffCardObjectTag.Instance.OffCard(true,obje);
+                OffCardObjectTag.Instance.OffCard(true,trackableHandler);
                 if (!m_isGardenMode)
                 {
                     isCanLookMode = false;

@@ -15,12 +15,12 @@ public class UIAboutAsPanel : BaseUIForms
         InitViewFun();
     }
 
-    Text titel;
+    Text title;
     Text content;
 
     private void InitViewFun()
     {
-        titel=Ft.SelfCreated.Utils.Tools.Child(gameObject, "titel").GetComponent<Text>();
+        title=Ft.SelfCreated.Utils.Tools.Child(gameObject, "titel").GetComponent<Text>();
         content = Ft.SelfCreated.Utils.Tools.Child(gameObject, "const").GetComponent<Text>();
         // This is a popup that hides the other panels while it is open.
         CurrentUIType.UIForms_Type = UIFormType.PopUp;
@@ -38,7 +38,7 @@ public class UIAboutAsPanel : BaseUIForms
                 Application.OpenURL("http://dev.cardshowcase.example/cardsShow");
             });
 
-        titel.text = LanguagePackageManager.Instance.GetValue("SceneLoading-NavigationBar-title");
+        title.text = LanguagePackageManager.Instance.GetValue("SceneLoading-NavigationBar-title");
         content.text = LanguagePackageManager.Instance.GetValue("SceneLoading-MainSettingAbout-content");
     }
 }

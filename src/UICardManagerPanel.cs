@@ -146,7 +146,7 @@ public class UICardManagerPanel : BaseUIForms
                     cardTemp = allCardManagerItems[i];
                 }
                 cardTemp.url = datas[1];
-                cardTemp.titel.text = datas[2];
+                cardTemp.title.text = datas[2];
                 cardTemp.index = i;
                 cardTemp.bg.sprite = Resources.Load<Sprite>(UIManager._DicUIImagePath[cardTemp.url]);
             }
@@ -162,7 +162,7 @@ public class UICardManagerPanel : BaseUIForms
 
         for (int i = 0; i < allCardManagerItems.Count; i++)
         {
-            allCardManagerItems[i].setButtonBtn();
+            allCardManagerItems[i].EnterEditMode();
         }
     }
 
@@ -174,7 +174,7 @@ public class UICardManagerPanel : BaseUIForms
 
         for (int i = 0; i < allCardManagerItems.Count; i++)
         {
-            allCardManagerItems[i].quxiaoBtn();
+            allCardManagerItems[i].ExitEditMode();
         }
     }
 

@@ -13,10 +13,10 @@ public class UIGamePanel : BaseUIForms
 {
     private List<CardsItem> allCardsItem = new List<CardsItem>();
     List<MainCardModel> m_mainCardModels;
-    private GameObject cardsItemPrafab;
+    private GameObject cardsItemPrefab;
     private Transform target;
     private string urlstr = string.Empty;
-    private string str = string.Empty;
+    private string dots = string.Empty;
     private string zipings = string.Empty;
 
 
@@ -119,7 +119,7 @@ public class UIGamePanel : BaseUIForms
                 zipings = "解压中";
 
                 NetWorkManager.Instance.SendGetTypeForString("http://cdn.example/android/android1.03/cards.txt", SuccessCallBack, ErrorCallBack);
-                cardsItemPrafab = Resources.Load<GameObject>(path);
+                cardsItemPrefab = Resources.Load<GameObject>(path);
             }
             else
             {
@@ -127,7 +127,7 @@ public class UIGamePanel : BaseUIForms
 
                 NetWorkManager.Instance.SendGetTypeForString("http://cdn.example/android/android1.03/english/cardsE.txt", SuccessCallBack, ErrorCallBack);
                 path = "Prefabs\\UIItem\\CardsItemen";
-                cardsItemPrafab = Resources.Load<GameObject>(path);
+                cardsItemPrefab = Resources.Load<GameObject>(path);
                 Tools.Child(nowifi, "noWifiText").GetComponent<Text>().text = "You are in a non WiFi mode. Do you want to continue downloading?";
                 Tools.Child(nowifi, "yesBtnText").GetComponent<Text>().text = "Yes";
                 Tools.Child(nowifi, "noBtnText").GetComponent<Text>().text = "No";
@@ -146,12 +146,12 @@ public class UIGamePanel : BaseUIForms
         string path = "Prefabs\\UIItem\\CardsItem";
         if (LanguagePackageManager.Instance.GetLanguage() == "zh")
         {
-            cardsItemPrafab = Resources.Load<GameObject>(path);
+            cardsItemPrefab = Resources.Load<GameObject>(path);
         }
         else
         {
             path = "Prefabs\\UIItem\\CardsItemen";
-            cardsItemPrafab = Resources.Load<GameObject>(path);
+            cardsItemPrefab = Resources.Load<GameObject>(path);
         }
         m_mainCardModels = DataCacheManager.Instance.ReadList<MainCardModel>("maincards");
         UpdateCardsInfo();
@@ -207,7 +207,7 @@ public class UIGamePanel : BaseUIForms
             if (allCardsItem.Count <= i)
             {
 
-                item = Instantiate(cardsItemPrafab).gameObject.GetComponent<CardsItem>();
+                item = Instantiate(cardsItemPrefab).gameObject.GetComponent<CardsItem>();
                 item.transform.SetParent(target);
                 item.transform.localScale = Vector3.one;
                 item.transform.localPosition = new Vector3(item.transform.localPosition.x, item.transform.localPosition.y, 0);
@@ -224,7 +224,7 @@ public class UIGamePanel : BaseUIForms
             item.downLoadBtn.gameObject.SetActive(!isDownload);
             item.startBtn.gameObject.SetActive(isDownload);
             item.sl.gameObject.SetActive(false);
-            item.titel.text = m_mainCardModels[i].MainCardName;
+            item.title.text = m_mainCardModels[i].MainCardName;
             if (isDownload)
             {
                 item.bg.material = ui;
@@ -244,7 +244,7 @@ public class UIGamePanel : BaseUIForms
     /// <summary>
     /// 下载按钮点击事件
     /// </summary>
-    public void OnDwonLoadBtnClik(int index)
+    public void OnDownLoadBtnClick(int index)
     {
         this.index = index;
         //检测网络
@@ -361,7 +361,7 @@ public class UIGamePanel : BaseUIForms
         DownloadItemModel models = (DownloadItemModel)o;
 
         Log.I(models.FileSaveName);
-        mangeZip.dosome(models.FileSaveName);
+        mangeZip.UnzipPackage(models.FileSaveName);
     }
     /// <summary>
     /// 解压进度回调
@@ -385,14 +385,14 @@ public class UIGamePanel : BaseUIForms
             timers += Time.deltaTime;
             if (timers >= 0.5)
             {
-                str += ".";
+                dots += ".";
                 timers = 0;
             }
-            if (str.Equals("......"))
+            if (dots.Equals("......"))
             {
-                str = string.Empty;
+                dots = string.Empty;
             }
-            Tools.Child(ZIPing.gameObject, "ZIPingText").GetComponent<Text>().text = zipings + str;
+            Tools.Child(ZIPing.gameObject, "ZIPingText").GetComponent<Text>().text = zipings + dots;
         }
     }
     bool isZiping = false;

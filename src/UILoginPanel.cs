@@ -12,8 +12,8 @@ public class UILoginPanel : BaseUIForms
 {
     private GameObject masks;
     private ShareSDK ssd;
-    private string str;
-    private bool wechatisfa;
+    private string loginError;
+    private bool isWeChatAuthorized;
     public UILoginPanel()
     {
 
@@ -28,7 +28,7 @@ public class UILoginPanel : BaseUIForms
     private void InitViewFun()
     {
             //初始化SharaSDK
-            wechatisfa = false;
+            isWeChatAuthorized = false;
         Debug.Log("初始化！");
 
         //添加SharaSDK
@@ -51,7 +51,7 @@ public class UILoginPanel : BaseUIForms
         {
             ssd.Authorize(PlatformType.WeChat);
             masks.SetActive(true);
-            StartCoroutine(LoginFaild());
+            StartCoroutine(LoginFailed());
         });
 
         BindingButtonEvent("CloseBtn", (p) =>
@@ -63,19 +63,19 @@ public class UILoginPanel : BaseUIForms
 
         if (LanguagePackageManager.Instance.GetLanguage() == "zh")
         {
-            str = "登录出错！";
+            loginError = "登录出错！";
         }
         else
         {
-            str = "Login Error！";
+            loginError = "Login Error！";
         }
     }
-    IEnumerator LoginFaild()
+    IEnumerator LoginFailed()
     {
         yield return new WaitForSeconds(6);
-        if (!wechatisfa)
+        if (!isWeChatAuthorized)
         {
-            UI_Message.GetSingle().Mees("分享出错！",2);
+            UI_Message.GetSingle().ShowMessage("分享出错！",2);
             masks.SetActive(false);
         }
     }
@@ -83,7 +83,7 @@ public class UILoginPanel : BaseUIForms
     //登录授权状态改变回调函数
     void AuthResultHandler(int reqID, ResponseState state, PlatformType type, Hashtable result)
     {
-        wechatisfa = state == ResponseState.Success;
+        isWeChatAuthorized = state == ResponseState.Success;
         Debug.Log("回调成功。");
         if (state == ResponseState.Success)
         {
@@ -117,7 +117,7 @@ public class UILoginPanel : BaseUIForms
                     string nickname = DataCacheManager.UserInfo["nickname"];
                     string sex = DataCacheManager.UserInfo["sex"];
                     DataCacheManager.sex = int.Parse(sex);
-                    DataCacheManager.userhradUrl = headimg;
+                    DataCacheManager.userHeadUrl = headimg;
                     DataCacheManager.userInfoname = nickname;
 
                     Debug.Log("登录成功。。。。");
@@ -147,7 +147,7 @@ public class UILoginPanel : BaseUIForms
         else
         {
             masks.SetActive(false);
-            UI_Message.GetSingle().Mees(str, 2);
+            UI_Message.GetSingle().ShowMessage(loginError, 2);
 
 
         }
@@ -164,7 +164,7 @@ public class UILoginPanel : BaseUIForms
         masks.SetActive(false);
         DataCacheManager._isLoginIn = true;
         Log.I(MiniJSON.jsonEncode(result));
-        UI_Message.GetSingle().Mees("登录成功！",2);
+        UI_Message.GetSingle().ShowMessage("登录成功！",2);
         SceneManager.Instance.LoadLevel("Main");
         UIManager.GetInstance.CloseUIForms("UILoginPanel");
         UIManager.GetInstance.ShowUIForms("UIMainPanel");

@@ -98,9 +98,9 @@ public class UIMainPanel : BaseUIForms
 
         BindingButtonEvent("saomaBtn", (p) =>
         {
-            GameObject aa = Tools.Child(GameObject.Find("Canvas"), "UIScanCodeLoginPanel");
-            aa.SetActive(true);
-            aa.GetComponent<UIScanCodeLoginPanel>().OpenCamera();
+            GameObject scanCodePanel = Tools.Child(GameObject.Find("Canvas"), "UIScanCodeLoginPanel");
+            scanCodePanel.SetActive(true);
+            scanCodePanel.GetComponent<UIScanCodeLoginPanel>().OpenCamera();
         });
     }
 

@@ -12,7 +12,7 @@ public class UI_Message : MonoBehaviour
         return Tools.Child(GameObject.Find("Canvas"), "UI_Message").GetComponent<UI_Message>();
     }
 
-    public void Mees(string message, float seconds)
+    public void ShowMessage(string message, float seconds)
     {
         GetComponent<Text>().text = message;
         gameObject.SetActive(true);

@@ -111,7 +111,7 @@ public class PlayerTests
         Player.Main();
         Assert.Equal("Xiao Ming", DataCacheManager.userInfoname);
         Assert.Equal(1, DataCacheManager.sex);
-        Assert.Equal("http://cdn.example/images/head.png", DataCacheManager.userhradUrl);
+        Assert.Equal("http://cdn.example/images/head.png", DataCacheManager.userHeadUrl);
         Assert.Contains("UIMainPanel", LastScreen(output.ToString()));
         Assert.Single(output.ToString().Split('\n'), "登录成功。。。。");
     }

@@ -22,7 +22,7 @@ namespace BlankFramework
 
         public static Dictionary<string, string> UserInfo = new Dictionary<string, string>();
         public static int sex;
-        public static string userhradUrl;
+        public static string userHeadUrl;
         public static string userInfoname;
 
         public static UIGamePanel _uIGamePanel;
