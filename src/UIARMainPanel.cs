@@ -87,37 +87,37 @@ public class UIARMainPanel : BaseUIForms {
 
                 promptImage.SetActive(false);
 
-                UnityEngine.Debug.Log("点击了我知道了按钮");
+                Debug.Log("点击了我知道了按钮");
             });
 
         BindingButtonEvent("CloseBtn", p =>
         {
             OnExitButtonClick();
-            UnityEngine.Debug.Log("点击了返回按钮");
+            Debug.Log("点击了返回按钮");
         });
 
         BindingButtonEvent("HelpBtn", p =>
         {
             OnHelperButtonClick();
-            UnityEngine.Debug.Log("点击了帮助按钮");
+            Debug.Log("点击了帮助按钮");
         });
 
         BindingButtonEvent("ReSetBtn", p =>
         {
             OnResetScaleButtonClick();
-            UnityEngine.Debug.Log("点击了从新开始按钮");
+            Debug.Log("点击了从新开始按钮");
         });
 
         BindingButtonEvent("GuanChaBtn", p =>
         {
-            UnityEngine.Debug.Log("点击了观察模式按钮");
+            Debug.Log("点击了观察模式按钮");
             OnRealScaleButtonClick();
 
         });
 
         BindingButtonEvent("MMHuaYuanBtn", p =>
         {
-            UnityEngine.Debug.Log("点击了秘密花园按钮");
+            Debug.Log("点击了秘密花园按钮");
 
             OnGardenButtonClick();
         });
@@ -125,18 +125,18 @@ public class UIARMainPanel : BaseUIForms {
         BindingButtonEvent("PaiZhaoBtn", p =>
         {
             OnPhotoGraphButtonClick();
-            UnityEngine.Debug.Log("点击了拍照保存按钮");
+            Debug.Log("点击了拍照保存按钮");
         });
 
         BindingButtonEvent("DoSomePaiZhaoBtn", p =>
         {
             OnPhotoGraphButtonClick();
-            UnityEngine.Debug.Log("点击了拍照保存按钮");
+            Debug.Log("点击了拍照保存按钮");
         });
 
         BindingButtonEvent("CloseAudioBtn", p =>
         {
-            UnityEngine.Debug.Log("点击了关闭音效按钮");
+            Debug.Log("点击了关闭音效按钮");
 
             OnIntroducePanelAudioButtonClick();
         });
@@ -355,7 +355,7 @@ public class UIARMainPanel : BaseUIForms {
         {
             m_lastTrackerName = trackerName;
         }
-        UnityEngine.Debug.Log(trackerName + "     " + m_lastTrackerName);
+        Debug.Log(trackerName + "     " + m_lastTrackerName);
         // Off-card handling runs only for the current card and only outside observation mode.
         // While the card is lost, the off-card object is shown and observation mode is blocked,
         // except in garden mode.
@@ -404,7 +404,7 @@ public class UIARMainPanel : BaseUIForms {
                     // entry.
                     if (temp.IsFound && temp.TrackerName.Equals(trackerName))
                     {
-                        UnityEngine.Debug.Log("=====>" + temp.IsFound + "   " + temp.TrackerName + "    " + true);
+                        Debug.Log("=====>" + temp.IsFound + "   " + temp.TrackerName + "    " + true);
 
                         OffCardObjectTag.Instance.OffCard(false, null);
                         temp.ShowMode(true);
@@ -415,7 +415,7 @@ public class UIARMainPanel : BaseUIForms {
                     }
                     else
                     {
-                        UnityEngine.Debug.Log("=====>" + temp.IsFound + "   " + temp.TrackerName + "    " + false);
+                        Debug.Log("=====>" + temp.IsFound + "   " + temp.TrackerName + "    " + false);
                         temp.ShowMode(false);
                         // In garden mode every found target stays visible, not just the current
                         // one.

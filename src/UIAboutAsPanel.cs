@@ -20,8 +20,8 @@ public class UIAboutAsPanel : BaseUIForms
 
     private void InitViewFun()
     {
-        title=Ft.SelfCreated.Utils.Tools.Child(gameObject, "titel").GetComponent<Text>();
-        content = Ft.SelfCreated.Utils.Tools.Child(gameObject, "const").GetComponent<Text>();
+        title=Tools.Child(gameObject, "titel").GetComponent<Text>();
+        content = Tools.Child(gameObject, "const").GetComponent<Text>();
         // This is a popup that hides the other panels while it is open.
         CurrentUIType.UIForms_Type = UIFormType.PopUp;
         CurrentUIType.UIForms_ShowMode = UIFormShowMode.HideOther;

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using BlankFramework;
 using UIFW;
 using UnityEngine.UI;
 using UnityEngine;
-using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Lists the card packages that have finished downloading and deletes the ones selected in edit
@@ -45,18 +43,18 @@ public class UICardManagerPanel : BaseUIForms
 
 
         itemPrefab = Resources.Load<CardManagerItem>(@"Prefabs\UIItem\CardManagerItem");
-        Content = Ft.SelfCreated.Utils.Tools.Child(gameObject, "Content")
+        Content = Tools.Child(gameObject, "Content")
                                             .transform;
 
-        EditorBtn = Ft.SelfCreated.Utils.Tools.Child(gameObject, "EditorBtn");
-        DeleteBtn = Ft.SelfCreated.Utils.Tools.Child(gameObject, "DeleteBtn");
-        CancelBtn = Ft.SelfCreated.Utils.Tools.Child(gameObject, "CancelBtn");
+        EditorBtn = Tools.Child(gameObject, "EditorBtn");
+        DeleteBtn = Tools.Child(gameObject, "DeleteBtn");
+        CancelBtn = Tools.Child(gameObject, "CancelBtn");
 
 
-        EditorText = Ft.SelfCreated.Utils.Tools.Child(gameObject, "EditorText").GetComponent<Text>();
-        DeleteText = Ft.SelfCreated.Utils.Tools.Child(gameObject, "DeleteText").GetComponent<Text>();
-        CancelText = Ft.SelfCreated.Utils.Tools.Child(gameObject, "CancelText").GetComponent<Text>();
-        TitilText = Ft.SelfCreated.Utils.Tools.Child(gameObject, "TitilText").GetComponent<Text>();
+        EditorText = Tools.Child(gameObject, "EditorText").GetComponent<Text>();
+        DeleteText = Tools.Child(gameObject, "DeleteText").GetComponent<Text>();
+        CancelText = Tools.Child(gameObject, "CancelText").GetComponent<Text>();
+        TitilText = Tools.Child(gameObject, "TitilText").GetComponent<Text>();
         TitilText.text = LanguagePackageManager.Instance.GetValue("MainCardsManager-NavigationBar-title");
         EditorText.text = LanguagePackageManager.Instance.GetValue("MainCardsManager-MainCardsManagerEditorButton-editor");
         DeleteText.text = LanguagePackageManager.Instance.GetValue("MainCardsManager-MainCardsManagerEditorButton-delete");

@@ -171,7 +171,7 @@ public class UIGamePanel : BaseUIForms
             for (int i = 0; i < count; i++)
             {
                 Node node1 = nodes[i];
-                m_mainCardModels.Add((new MainCardModel()).JsonToModelString(node1));
+                m_mainCardModels.Add(new MainCardModel().JsonToModelString(node1));
             }
         }
         else
@@ -207,7 +207,7 @@ public class UIGamePanel : BaseUIForms
             if (allCardsItem.Count <= i)
             {
 
-                item = Instantiate(cardsItemPrefab).gameObject.GetComponent<CardsItem>();
+                item = Instantiate(cardsItemPrefab).GetComponent<CardsItem>();
                 item.transform.SetParent(target);
                 item.transform.localScale = Vector3.one;
                 item.transform.localPosition = new Vector3(item.transform.localPosition.x, item.transform.localPosition.y, 0);
@@ -219,7 +219,7 @@ public class UIGamePanel : BaseUIForms
                 item = allCardsItem[i];
             }
 
-            item.bg.sprite= Resources.Load<Sprite>(UIFW.UIManager._DicUIImagePath[m_mainCardModels[i].MainCardDownloadImageURL]);
+            item.bg.sprite= Resources.Load<Sprite>(UIManager._DicUIImagePath[m_mainCardModels[i].MainCardDownloadImageURL]);
             item.index = i;
             item.downLoadBtn.gameObject.SetActive(!isDownload);
             item.startBtn.gameObject.SetActive(isDownload);
@@ -284,7 +284,7 @@ public class UIGamePanel : BaseUIForms
             if (allCardsItem[i].enabled && DownLoadManager.Instance.IsDownloading(m_mainCardModels[i].MainCardDownloadURL) && downloadItemModel.DownloadUrl == m_mainCardModels[i].MainCardDownloadURL)
             {
                 allCardsItem[i].sl.gameObject.SetActive(true);
-                allCardsItem[i].sl.value = (downloadItemModel.DownloadProgressValue / 100);
+                allCardsItem[i].sl.value = downloadItemModel.DownloadProgressValue / 100;
                 allCardsItem[i].downLoadNumber.text = string.Format("{0}%", downloadItemModel.DownloadProgressValue.ToString("F2"));
             }
         }
@@ -345,7 +345,7 @@ public class UIGamePanel : BaseUIForms
             MainCardModel model = m_mainCardModels[i];
             if (model.MainCardDownloadURL.Equals(downloadItemModel.DownloadUrl))
             {
-                model.MainCardDownloadProgressValue = (downloadItemModel.DownloadProgressValue);
+                model.MainCardDownloadProgressValue = downloadItemModel.DownloadProgressValue;
                 UpdateSliderValue(downloadItemModel);
                 return;
             }

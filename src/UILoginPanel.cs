@@ -107,7 +107,7 @@ public class UILoginPanel : BaseUIForms
             {
                 case PlatformType.WeChat:
                     DataCacheManager.UserInfo.Clear();
-                    foreach (System.Collections.DictionaryEntry de in result)
+                    foreach (DictionaryEntry de in result)
                     {
                         DataCacheManager.UserInfo.Add(de.Key.ToString(), de.Value.ToString());
                     }
@@ -186,7 +186,7 @@ public class UILoginPanel : BaseUIForms
     public static string HashtableToJson(Hashtable hr, int readcount = 0)
     {
         string json = "{";
-        foreach (System.Collections.DictionaryEntry de in hr)
+        foreach (DictionaryEntry de in hr)
         {//遍历Hashtable
             try
             {//过滤处理空值，也可按需自定义过滤规则
