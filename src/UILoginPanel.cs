@@ -190,7 +190,7 @@ public class UILoginPanel : BaseUIForms
         {//遍历Hashtable
             try
             {//过滤处理空值，也可按需自定义过滤规则
-                string itemString = "\"" + de.Key.ToString().Replace("\\", "\\\\").Replace("\"", "\\\"") + "\":";
+                string itemString = MiniJSON.jsonEncode(de.Key.ToString()) + ":";
                 if (de.Value is Hashtable)//多维
                 {
                     Hashtable subhr = (Hashtable)de.Value;
@@ -205,7 +205,7 @@ public class UILoginPanel : BaseUIForms
                 }
                 else
                 {
-                    string itemValue = "\"" + de.Value.ToString().Replace("\\", "\\\\").Replace("\"", "\\\"") + "\",";
+                    string itemValue = MiniJSON.jsonEncode(de.Value.ToString()) + ",";
                     json += itemString + itemValue;
                 }
             }
